@@ -5,15 +5,26 @@ using System.Windows.Forms;
 namespace YellowFrog
 {
     /// <summary>
-    /// The main window: connects to the detector and shows its set-up.
+    /// The main window: connects to the detector, shows its set-up and its live power readings,
+    /// charts them and logs them.
     /// </summary>
     public class Main : System.Windows.Forms.Form
     {
         private USB Usb = new USB();
+        private Temporal Chart;
+        private Log PowerLog = null;
+        private bool Reporting = false;
 
         public Main()
         {
             InitializeComponent();
+
+            Chart = new Temporal( this, 1, 0 );
+            Chart.Bounds = new Rectangle( 12, 174, 736, 260 );
+            Chart.TopLegend = "Power";
+            Chart.LeftLegend = "Power (dBm)";
+            Chart.SetYRange( 50, 15 );
+            Chart.ClearWatermarks();
         }
 
         private void Main_Load(object sender, System.EventArgs e)
@@ -22,6 +33,7 @@ namespace YellowFrog
 
             Portal port = new Portal( Usb );
             YellowFrog.SetPortalReference( ref port );
+            timerPoll.Enabled = true;
 
             if( connected == false )
             {
@@ -79,9 +91,69 @@ namespace YellowFrog
                 YellowFrog.CurrentFrequency, YellowFrog.CurrentOffset );
         }
 
+        private void timerPoll_Tick(object sender, System.EventArgs e)
+        {
+            // Every record that has arrived is handled, so the readings keep up with the
+            // detector's ten reports a second.
+            int id;
+            do
+            {
+                id = YellowFrog.Port.Poll();
+                if( YellowFrog.NewReport )
+                {
+                    YellowFrog.NewReport = false;
+                    ShowReport();
+                }
+            } while( id != -1 );
+        }
+
+        private void ShowReport()
+        {
+            lblDbm.Text = YellowFrog.CurrentDbm.ToString( "F1" ) + " dBm";
+            lblWatts.Text = YellowFrog.CurrentWatts.ToString( "F3" ) + " W";
+            lblFlow.Text = ( YellowFrog.Overflow ? "Overflow " : "" ) + ( YellowFrog.Underflow ? "Underflow" : "" );
+            Chart.SetPoint( 0, (short) YellowFrog.CurrentDbm );
+            if( PowerLog != null )
+                PowerLog.Write( YellowFrog.CurrentFrequency, YellowFrog.CurrentDbm, YellowFrog.CurrentWatts,
+                                YellowFrog.Overflow, YellowFrog.Underflow );
+        }
+
+        private void btnReport_Click(object sender, System.EventArgs e)
+        {
+            Reporting = !Reporting;
+            if( Reporting )
+                YellowFrog.StartReporting();
+            else
+                YellowFrog.StopReporting();
+            btnReport.Text = Reporting ? "Stop reporting" : "Start reporting";
+        }
+
+        private void btnClearWatermarks_Click(object sender, System.EventArgs e)
+        {
+            Chart.ClearWatermarks();
+        }
+
+        private void chkLog_CheckedChanged(object sender, System.EventArgs e)
+        {
+            if( chkLog.Checked == false )
+                PowerLog = null;
+            else if( dlgLog.ShowDialog( this ) == DialogResult.OK )
+                PowerLog = new Log( dlgLog.FileName );
+            else
+                chkLog.Checked = false;
+        }
+
         private void Main_FormClosed(object sender, FormClosedEventArgs e)
         {
+            YellowFrog.StopReporting();
             Usb.Close();
+        }
+
+        protected override void Dispose( bool disposing )
+        {
+            if( disposing && components != null )
+                components.Dispose();
+            base.Dispose( disposing );
         }
 
         #region Windows Form Designer generated code
@@ -91,6 +163,16 @@ namespace YellowFrog
         private System.Windows.Forms.Label lblStatus;
         private System.Windows.Forms.Label lblRange;
         private System.Windows.Forms.Label lblCurrent;
+        private System.Windows.Forms.GroupBox grpPower;
+        private System.Windows.Forms.Button btnReport;
+        private System.Windows.Forms.Label lblDbm;
+        private System.Windows.Forms.Label lblWatts;
+        private System.Windows.Forms.Label lblFlow;
+        private System.Windows.Forms.Button btnClearWatermarks;
+        private System.Windows.Forms.CheckBox chkLog;
+        private System.Windows.Forms.SaveFileDialog dlgLog;
+        private System.Windows.Forms.Timer timerPoll;
+        private System.ComponentModel.IContainer components;
 
         /// <summary>
         /// Required method for Designer support - do not modify
@@ -104,7 +186,18 @@ namespace YellowFrog
             this.lblStatus = new System.Windows.Forms.Label();
             this.lblRange = new System.Windows.Forms.Label();
             this.lblCurrent = new System.Windows.Forms.Label();
+            this.components = new System.ComponentModel.Container();
+            this.grpPower = new System.Windows.Forms.GroupBox();
+            this.btnReport = new System.Windows.Forms.Button();
+            this.lblDbm = new System.Windows.Forms.Label();
+            this.lblWatts = new System.Windows.Forms.Label();
+            this.lblFlow = new System.Windows.Forms.Label();
+            this.btnClearWatermarks = new System.Windows.Forms.Button();
+            this.chkLog = new System.Windows.Forms.CheckBox();
+            this.dlgLog = new System.Windows.Forms.SaveFileDialog();
+            this.timerPoll = new System.Windows.Forms.Timer(this.components);
             this.grpDetector.SuspendLayout();
+            this.grpPower.SuspendLayout();
             this.SuspendLayout();
             // 
             // grpDetector
@@ -116,7 +209,7 @@ namespace YellowFrog
             this.grpDetector.Controls.Add(this.lblCurrent);
             this.grpDetector.Location = new System.Drawing.Point(12, 12);
             this.grpDetector.Name = "grpDetector";
-            this.grpDetector.Size = new System.Drawing.Size(600, 90);
+            this.grpDetector.Size = new System.Drawing.Size(736, 90);
             this.grpDetector.Text = "Detector";
             // 
             // lblFirmware
@@ -154,17 +247,88 @@ namespace YellowFrog
             this.lblCurrent.Size = new System.Drawing.Size(290, 20);
             this.lblCurrent.Text = "Frequency:";
             // 
+            // grpPower
+            // 
+            this.grpPower.Controls.Add(this.btnReport);
+            this.grpPower.Controls.Add(this.lblDbm);
+            this.grpPower.Controls.Add(this.lblWatts);
+            this.grpPower.Controls.Add(this.lblFlow);
+            this.grpPower.Controls.Add(this.btnClearWatermarks);
+            this.grpPower.Controls.Add(this.chkLog);
+            this.grpPower.Location = new System.Drawing.Point(12, 108);
+            this.grpPower.Name = "grpPower";
+            this.grpPower.Size = new System.Drawing.Size(736, 60);
+            this.grpPower.Text = "Power";
+            // 
+            // btnReport
+            // 
+            this.btnReport.Location = new System.Drawing.Point(10, 22);
+            this.btnReport.Name = "btnReport";
+            this.btnReport.Size = new System.Drawing.Size(120, 26);
+            this.btnReport.Text = "Start reporting";
+            this.btnReport.Click += new System.EventHandler(this.btnReport_Click);
+            // 
+            // lblDbm
+            // 
+            this.lblDbm.Font = new System.Drawing.Font(System.Drawing.FontFamily.GenericSansSerif, 12F, System.Drawing.FontStyle.Bold);
+            this.lblDbm.Location = new System.Drawing.Point(145, 24);
+            this.lblDbm.Name = "lblDbm";
+            this.lblDbm.Size = new System.Drawing.Size(130, 24);
+            this.lblDbm.Text = "-- dBm";
+            // 
+            // lblWatts
+            // 
+            this.lblWatts.Font = new System.Drawing.Font(System.Drawing.FontFamily.GenericSansSerif, 12F, System.Drawing.FontStyle.Bold);
+            this.lblWatts.Location = new System.Drawing.Point(280, 24);
+            this.lblWatts.Name = "lblWatts";
+            this.lblWatts.Size = new System.Drawing.Size(130, 24);
+            this.lblWatts.Text = "-- W";
+            // 
+            // lblFlow
+            // 
+            this.lblFlow.Location = new System.Drawing.Point(415, 28);
+            this.lblFlow.Name = "lblFlow";
+            this.lblFlow.Size = new System.Drawing.Size(80, 20);
+            this.lblFlow.Text = "";
+            // 
+            // btnClearWatermarks
+            // 
+            this.btnClearWatermarks.Location = new System.Drawing.Point(500, 22);
+            this.btnClearWatermarks.Name = "btnClearWatermarks";
+            this.btnClearWatermarks.Size = new System.Drawing.Size(120, 26);
+            this.btnClearWatermarks.Text = "Clear watermarks";
+            this.btnClearWatermarks.Click += new System.EventHandler(this.btnClearWatermarks_Click);
+            // 
+            // chkLog
+            // 
+            this.chkLog.Location = new System.Drawing.Point(630, 24);
+            this.chkLog.Name = "chkLog";
+            this.chkLog.Size = new System.Drawing.Size(100, 24);
+            this.chkLog.Text = "Log to file";
+            this.chkLog.CheckedChanged += new System.EventHandler(this.chkLog_CheckedChanged);
+            // 
+            // dlgLog
+            // 
+            this.dlgLog.DefaultExt = "csv";
+            this.dlgLog.Filter = "CSV files (*.csv)|*.csv";
+            this.dlgLog.Title = "Log to file";
+            // 
+            // timerPoll
+            // 
+            this.timerPoll.Interval = 100;
+            this.timerPoll.Tick += new System.EventHandler(this.timerPoll_Tick);
+            // 
             // Main
             // 
-            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
-            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-            this.ClientSize = new System.Drawing.Size(624, 114);
+            this.ClientSize = new System.Drawing.Size(760, 446);
             this.Controls.Add(this.grpDetector);
+            this.Controls.Add(this.grpPower);
             this.Name = "Main";
             this.Text = "YellowFrog";
             this.Load += new System.EventHandler(this.Main_Load);
             this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.Main_FormClosed);
             this.grpDetector.ResumeLayout(false);
+            this.grpPower.ResumeLayout(false);
             this.ResumeLayout(false);
         }
         #endregion

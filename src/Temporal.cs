@@ -168,8 +168,8 @@ namespace YellowFrog
             // ActiveTraces is 1, so only StartTrace is drawn. StartTrace must stay within 0 to 9.
             for (trace = StartTrace; trace < StartTrace + ActiveTraces ; trace++)
             {
-                px1 = NormalizeX(0);
-                px2 = NormalizeX(1); 
+                px1 = NormalizeX(0) - GridLeft;
+                px2 = NormalizeX(1) - GridLeft; 
                 py1 = NormalizeY(rssi[trace][0]);
                 py2 = NormalizeY(rssi[trace][1]); 
 
@@ -189,7 +189,7 @@ namespace YellowFrog
 
             // The most recent data point is at left. Screen one column at right end of data plot. 
 
-            float w = (float)NormalizeX(1);
+            float w = (float)(NormalizeX(1) - GridLeft);
             // The shift is drawn from a copy so the source is not the bitmap being written to.
             Bitmap d = new Bitmap(DataBmp);
 
@@ -452,10 +452,10 @@ namespace YellowFrog
 
         private short NormalizeY(int y)
         {
-            // GridRangeY is negative, so larger values plot higher. Example: GridTop 30,
-            // GridRangeY -90, DataTop 50, DataRangeY 50 and y 25 give -90*-25/50+30 = 75. A
-            // DataRangeY of zero throws.
-            short placeholder = (short)(GridRangeY * (y - DataTop) / DataRangeY + GridTop); 
+            // GridRangeY is negative, so larger values plot higher. The result is in the trace
+            // layer's coordinates, 0 at the grid's top. Example: GridRangeY -90, DataTop 50,
+            // DataRangeY 50 and y 25 give -90*-25/50 = 45. A DataRangeY of zero throws.
+            short placeholder = (short)(GridRangeY * (y - DataTop) / DataRangeY); 
             // The result is clamped to 0..GridHeight.
             return (short)(Math.Min(Math.Max((int)placeholder, 0), GridHeight));
         }
