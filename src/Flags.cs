@@ -29,16 +29,15 @@ namespace YellowFrog
         public static bool AutoCalc = false;
 
         /// <summary>
-        /// Each field keeps its raw masked bit rather than 0 or 1. For flags = 0x0F, CalcType is 1,
-        /// PowerType 2, UnitType 4 and FlashType 8, so only CalcType can equal the
-        /// *_MANUAL/_MAX/_WATTS/_ON constants.
+        /// Each field is loaded as 0 or 1, to match the constants above. For flags = 0x0F,
+        /// CalcType, PowerType, UnitType and FlashType are all 1.
         /// </summary>
         public static void Load(byte flags)
         {
             CalcType = flags & 0x01;
-            PowerType = flags & 0x02;
-            UnitType = flags & 0x04;
-            FlashType = flags & 0x08;
+            PowerType = (flags >> 1) & 0x01;
+            UnitType = (flags >> 2) & 0x01;
+            FlashType = (flags >> 3) & 0x01;
         }
     }
     

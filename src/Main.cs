@@ -6,7 +6,7 @@ namespace YellowFrog
 {
     /// <summary>
     /// The main window: connects to the detector, shows its set-up and its live power readings,
-    /// charts them and logs them.
+    /// charts them and logs them, sets the frequency and offset of its calibration and its modes.
     /// </summary>
     public class Main : System.Windows.Forms.Form
     {
@@ -69,6 +69,7 @@ namespace YellowFrog
             lblRange.Text = String.Format( "Range: {0}-{1} MHz, step {2} MHz, {3} bins",
                 YellowFrog.MinFrequency, YellowFrog.MaxFrequency, YellowFrog.StepFrequency, YellowFrog.NumberOfBins );
             ShowCurrent();
+            ShowModes();
         }
 
         /// <summary>
@@ -143,6 +144,55 @@ namespace YellowFrog
                 chkLog.Checked = false;
         }
 
+        private void btnSet_Click(object sender, System.EventArgs e)
+        {
+            // SetFrequency clamps the frequency and asks for the bin below it, into LowTable.
+            YellowFrog.SetFrequency( (ushort) numFrequency.Value );
+            AwaitReply( YellowFrog.cmdCalReadTable );
+            // The bin above goes to HighTable, as ProcessRecord asks of the sender.
+            YellowFrog.CalReadCount = 1;
+            YellowFrog.ReadCalTable( (ushort) ( YellowFrog.CalReadIndex + 1 ) );
+            AwaitReply( YellowFrog.cmdCalReadTable );
+
+            YellowFrog.SetOffset( (short) numOffset.Value );
+            YellowFrog.LoadCurrentTable( YellowFrog.CurrentFrequency );
+            YellowFrog.WriteCurrentTable();
+            AwaitReply( YellowFrog.cmdCalWriteCurrentTable );
+            YellowFrog.CalReload();
+            AwaitReply( YellowFrog.cmdCalReload );
+            ShowCurrent();
+        }
+
+        private void btnReadTable_Click(object sender, System.EventArgs e)
+        {
+            YellowFrog.ReadCurrentTable();
+            AwaitReply( YellowFrog.cmdCalReadCurrentTable );
+            ShowCurrent();
+        }
+
+        private void btnSetModes_Click(object sender, System.EventArgs e)
+        {
+            byte mode = radMax.Checked ? YellowFrog.YF_MAX : radAverage.Checked ? YellowFrog.YF_AVG : YellowFrog.YF_AUTO;
+            byte units = radWatts.Checked ? YellowFrog.YF_WATTS : YellowFrog.YF_DBM;
+            byte flash = chkFlash.Checked ? YellowFrog.YF_FLASH : (byte) 0;
+
+            YellowFrog.SetFlags( (byte) ( mode | units | flash ) );
+            AwaitReply( YellowFrog.cmdCalWriteFlags );
+            YellowFrog.ReadCalFlags();
+            AwaitReply( YellowFrog.cmdCalReadFlags );
+            ShowModes();
+        }
+
+        private void ShowModes()
+        {
+            radAuto.Checked = Flags.CalcType == Flags.CT_AUTO;
+            radAverage.Checked = Flags.CalcType == Flags.CT_MANUAL && Flags.PowerType == Flags.PT_AVERAGE;
+            radMax.Checked = Flags.CalcType == Flags.CT_MANUAL && Flags.PowerType == Flags.PT_MAX;
+            radDbm.Checked = Flags.UnitType == Flags.UT_DBM;
+            radWatts.Checked = Flags.UnitType == Flags.UT_WATTS;
+            chkFlash.Checked = Flags.FlashType == Flags.FT_ON;
+        }
+
         private void Main_FormClosed(object sender, FormClosedEventArgs e)
         {
             YellowFrog.StopReporting();
@@ -172,6 +222,23 @@ namespace YellowFrog
         private System.Windows.Forms.CheckBox chkLog;
         private System.Windows.Forms.SaveFileDialog dlgLog;
         private System.Windows.Forms.Timer timerPoll;
+        private System.Windows.Forms.GroupBox grpCalibration;
+        private System.Windows.Forms.Label lblFrequency;
+        private System.Windows.Forms.NumericUpDown numFrequency;
+        private System.Windows.Forms.Label lblOffset;
+        private System.Windows.Forms.NumericUpDown numOffset;
+        private System.Windows.Forms.Button btnSet;
+        private System.Windows.Forms.Button btnReadTable;
+        private System.Windows.Forms.GroupBox grpModes;
+        private System.Windows.Forms.GroupBox grpCalc;
+        private System.Windows.Forms.RadioButton radAuto;
+        private System.Windows.Forms.RadioButton radAverage;
+        private System.Windows.Forms.RadioButton radMax;
+        private System.Windows.Forms.GroupBox grpUnits;
+        private System.Windows.Forms.RadioButton radDbm;
+        private System.Windows.Forms.RadioButton radWatts;
+        private System.Windows.Forms.CheckBox chkFlash;
+        private System.Windows.Forms.Button btnSetModes;
         private System.ComponentModel.IContainer components;
 
         /// <summary>
@@ -196,8 +263,29 @@ namespace YellowFrog
             this.chkLog = new System.Windows.Forms.CheckBox();
             this.dlgLog = new System.Windows.Forms.SaveFileDialog();
             this.timerPoll = new System.Windows.Forms.Timer(this.components);
+            this.grpCalibration = new System.Windows.Forms.GroupBox();
+            this.lblFrequency = new System.Windows.Forms.Label();
+            this.numFrequency = new System.Windows.Forms.NumericUpDown();
+            this.lblOffset = new System.Windows.Forms.Label();
+            this.numOffset = new System.Windows.Forms.NumericUpDown();
+            this.btnSet = new System.Windows.Forms.Button();
+            this.btnReadTable = new System.Windows.Forms.Button();
+            this.grpModes = new System.Windows.Forms.GroupBox();
+            this.grpCalc = new System.Windows.Forms.GroupBox();
+            this.radAuto = new System.Windows.Forms.RadioButton();
+            this.radAverage = new System.Windows.Forms.RadioButton();
+            this.radMax = new System.Windows.Forms.RadioButton();
+            this.grpUnits = new System.Windows.Forms.GroupBox();
+            this.radDbm = new System.Windows.Forms.RadioButton();
+            this.radWatts = new System.Windows.Forms.RadioButton();
+            this.chkFlash = new System.Windows.Forms.CheckBox();
+            this.btnSetModes = new System.Windows.Forms.Button();
             this.grpDetector.SuspendLayout();
             this.grpPower.SuspendLayout();
+            this.grpCalibration.SuspendLayout();
+            this.grpModes.SuspendLayout();
+            this.grpCalc.SuspendLayout();
+            this.grpUnits.SuspendLayout();
             this.SuspendLayout();
             // 
             // grpDetector
@@ -318,17 +406,162 @@ namespace YellowFrog
             this.timerPoll.Interval = 100;
             this.timerPoll.Tick += new System.EventHandler(this.timerPoll_Tick);
             // 
+            // grpCalibration
+            // 
+            this.grpCalibration.Controls.Add(this.lblFrequency);
+            this.grpCalibration.Controls.Add(this.numFrequency);
+            this.grpCalibration.Controls.Add(this.lblOffset);
+            this.grpCalibration.Controls.Add(this.numOffset);
+            this.grpCalibration.Controls.Add(this.btnSet);
+            this.grpCalibration.Controls.Add(this.btnReadTable);
+            this.grpCalibration.Location = new System.Drawing.Point(12, 440);
+            this.grpCalibration.Name = "grpCalibration";
+            this.grpCalibration.Size = new System.Drawing.Size(360, 100);
+            this.grpCalibration.Text = "Calibration";
+            // 
+            // lblFrequency
+            // 
+            this.lblFrequency.Location = new System.Drawing.Point(10, 26);
+            this.lblFrequency.Name = "lblFrequency";
+            this.lblFrequency.Size = new System.Drawing.Size(105, 20);
+            this.lblFrequency.Text = "Frequency (MHz):";
+            // 
+            // numFrequency
+            // 
+            this.numFrequency.Location = new System.Drawing.Point(120, 24);
+            this.numFrequency.Maximum = new decimal(65535);
+            this.numFrequency.Name = "numFrequency";
+            this.numFrequency.Size = new System.Drawing.Size(80, 20);
+            this.numFrequency.Value = new decimal(100);
+            // 
+            // lblOffset
+            // 
+            this.lblOffset.Location = new System.Drawing.Point(10, 60);
+            this.lblOffset.Name = "lblOffset";
+            this.lblOffset.Size = new System.Drawing.Size(105, 20);
+            this.lblOffset.Text = "Offset (0.1 dB):";
+            // 
+            // numOffset
+            // 
+            this.numOffset.Location = new System.Drawing.Point(120, 58);
+            this.numOffset.Maximum = new decimal(32767);
+            this.numOffset.Minimum = new decimal(-32768);
+            this.numOffset.Name = "numOffset";
+            this.numOffset.Size = new System.Drawing.Size(80, 20);
+            // 
+            // btnSet
+            // 
+            this.btnSet.Location = new System.Drawing.Point(215, 20);
+            this.btnSet.Name = "btnSet";
+            this.btnSet.Size = new System.Drawing.Size(135, 26);
+            this.btnSet.Text = "Set";
+            this.btnSet.Click += new System.EventHandler(this.btnSet_Click);
+            // 
+            // btnReadTable
+            // 
+            this.btnReadTable.Location = new System.Drawing.Point(215, 54);
+            this.btnReadTable.Name = "btnReadTable";
+            this.btnReadTable.Size = new System.Drawing.Size(135, 26);
+            this.btnReadTable.Text = "Read current table";
+            this.btnReadTable.Click += new System.EventHandler(this.btnReadTable_Click);
+            // 
+            // grpModes
+            // 
+            this.grpModes.Controls.Add(this.grpCalc);
+            this.grpModes.Controls.Add(this.grpUnits);
+            this.grpModes.Controls.Add(this.chkFlash);
+            this.grpModes.Controls.Add(this.btnSetModes);
+            this.grpModes.Location = new System.Drawing.Point(380, 440);
+            this.grpModes.Name = "grpModes";
+            this.grpModes.Size = new System.Drawing.Size(368, 100);
+            this.grpModes.Text = "Modes";
+            // 
+            // grpCalc
+            // 
+            this.grpCalc.Controls.Add(this.radAuto);
+            this.grpCalc.Controls.Add(this.radAverage);
+            this.grpCalc.Controls.Add(this.radMax);
+            this.grpCalc.Location = new System.Drawing.Point(10, 16);
+            this.grpCalc.Name = "grpCalc";
+            this.grpCalc.Size = new System.Drawing.Size(120, 78);
+            this.grpCalc.Text = "Calculation";
+            // 
+            // radAuto
+            // 
+            this.radAuto.Location = new System.Drawing.Point(10, 16);
+            this.radAuto.Name = "radAuto";
+            this.radAuto.Size = new System.Drawing.Size(100, 20);
+            this.radAuto.Text = "Auto";
+            // 
+            // radAverage
+            // 
+            this.radAverage.Location = new System.Drawing.Point(10, 35);
+            this.radAverage.Name = "radAverage";
+            this.radAverage.Size = new System.Drawing.Size(100, 20);
+            this.radAverage.Text = "Average";
+            // 
+            // radMax
+            // 
+            this.radMax.Location = new System.Drawing.Point(10, 54);
+            this.radMax.Name = "radMax";
+            this.radMax.Size = new System.Drawing.Size(100, 20);
+            this.radMax.Text = "Max";
+            // 
+            // grpUnits
+            // 
+            this.grpUnits.Controls.Add(this.radDbm);
+            this.grpUnits.Controls.Add(this.radWatts);
+            this.grpUnits.Location = new System.Drawing.Point(140, 16);
+            this.grpUnits.Name = "grpUnits";
+            this.grpUnits.Size = new System.Drawing.Size(90, 78);
+            this.grpUnits.Text = "Units";
+            // 
+            // radDbm
+            // 
+            this.radDbm.Location = new System.Drawing.Point(10, 16);
+            this.radDbm.Name = "radDbm";
+            this.radDbm.Size = new System.Drawing.Size(70, 20);
+            this.radDbm.Text = "dBm";
+            // 
+            // radWatts
+            // 
+            this.radWatts.Location = new System.Drawing.Point(10, 35);
+            this.radWatts.Name = "radWatts";
+            this.radWatts.Size = new System.Drawing.Size(70, 20);
+            this.radWatts.Text = "Watts";
+            // 
+            // chkFlash
+            // 
+            this.chkFlash.Location = new System.Drawing.Point(245, 22);
+            this.chkFlash.Name = "chkFlash";
+            this.chkFlash.Size = new System.Drawing.Size(100, 24);
+            this.chkFlash.Text = "Flash";
+            // 
+            // btnSetModes
+            // 
+            this.btnSetModes.Location = new System.Drawing.Point(245, 54);
+            this.btnSetModes.Name = "btnSetModes";
+            this.btnSetModes.Size = new System.Drawing.Size(110, 26);
+            this.btnSetModes.Text = "Set modes";
+            this.btnSetModes.Click += new System.EventHandler(this.btnSetModes_Click);
+            // 
             // Main
             // 
-            this.ClientSize = new System.Drawing.Size(760, 446);
+            this.ClientSize = new System.Drawing.Size(760, 552);
             this.Controls.Add(this.grpDetector);
             this.Controls.Add(this.grpPower);
+            this.Controls.Add(this.grpCalibration);
+            this.Controls.Add(this.grpModes);
             this.Name = "Main";
             this.Text = "YellowFrog";
             this.Load += new System.EventHandler(this.Main_Load);
             this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.Main_FormClosed);
             this.grpDetector.ResumeLayout(false);
             this.grpPower.ResumeLayout(false);
+            this.grpCalibration.ResumeLayout(false);
+            this.grpModes.ResumeLayout(false);
+            this.grpCalc.ResumeLayout(false);
+            this.grpUnits.ResumeLayout(false);
             this.ResumeLayout(false);
         }
         #endregion

@@ -18,7 +18,7 @@ namespace YellowFrog
 
         private static List<byte> Incoming = new List<byte>();
         private static List<byte> Outgoing = new List<byte>();
-        private static byte[] CurrentTable;         // 24 bytes: a table, then its offset
+        public static byte[] CurrentTable;          // 24 bytes: a table, then its offset; tests look into it
         private static byte[] ActiveTable;
         private static byte Flags;
         private static bool Reporting;
