@@ -75,15 +75,14 @@ namespace YellowFrog
         /// <summary>
         /// Polls the detector until the reply with this id has been handled, a second at most.
         /// </summary>
-        private bool AwaitReply( int id )
+        private void AwaitReply( int id )
         {
             DateTime end = DateTime.Now.AddSeconds( 1 );
             while( DateTime.Now < end )
             {
                 if( YellowFrog.Port.Poll() == id )
-                    return true;
+                    return;
             }
-            return false;
         }
 
         private void ShowCurrent()
@@ -112,7 +111,7 @@ namespace YellowFrog
         {
             lblDbm.Text = YellowFrog.CurrentDbm.ToString( "F1" ) + " dBm";
             lblWatts.Text = YellowFrog.CurrentWatts.ToString( "F3" ) + " W";
-            lblFlow.Text = ( YellowFrog.Overflow ? "Overflow " : "" ) + ( YellowFrog.Underflow ? "Underflow" : "" );
+            lblFlow.Text = YellowFrog.Overflow ? "Overflow" : YellowFrog.Underflow ? "Underflow" : "";
             Chart.SetPoint( 0, (short) YellowFrog.CurrentDbm );
             if( PowerLog != null )
                 PowerLog.Write( YellowFrog.CurrentFrequency, YellowFrog.CurrentDbm, YellowFrog.CurrentWatts,

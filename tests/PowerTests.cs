@@ -20,7 +20,7 @@ namespace YellowFrog.Tests
 
             Environment.SetEnvironmentVariable("DETECTOR_INPUT", "60");
             Assert.True(Window.Until(() => Window.Text(main, "lblDbm") == "60.0 dBm"));
-            Assert.Equal("Overflow ", Window.Text(main, "lblFlow"));
+            Assert.Equal("Overflow", Window.Text(main, "lblFlow"));
 
             Environment.SetEnvironmentVariable("DETECTOR_INPUT", "10");
             Assert.True(Window.Until(() => Window.Text(main, "lblDbm") == "10.0 dBm"));
