@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace YellowFrog
 {
@@ -9,7 +10,7 @@ namespace YellowFrog
     public class Portal
     {
         private USB Link;
-        private byte [] Pending = new byte[0];
+        private List<byte> Pending = new List<byte>();
 
         internal Portal( USB usb )
         {
@@ -35,25 +36,16 @@ namespace YellowFrog
         {
             byte [] buffer;
             int count = Link.Read( out buffer, 0, 256 );
-            if( count > 0 )
-            {
-                byte [] joined = new byte[Pending.Length + count];
-                Array.Copy( Pending, joined, Pending.Length );
-                Array.Copy( buffer, 0, joined, Pending.Length, count );
-                Pending = joined;
-            }
+            for( int i = 0; i < count; i++ )
+                Pending.Add( buffer[i] );
 
-            if( Pending.Length < 1 || Pending.Length < 1 + Pending[0] )
+            if( Pending.Count < 1 || Pending.Count < 1 + Pending[0] )
                 return -1;
 
             int length = Pending[0];
             int id = Pending[1];
-            byte [] payload = new byte[length - 1];
-            Array.Copy( Pending, 2, payload, 0, length - 1 );
-
-            byte [] rest = new byte[Pending.Length - 1 - length];
-            Array.Copy( Pending, 1 + length, rest, 0, rest.Length );
-            Pending = rest;
+            byte [] payload = Pending.GetRange( 2, length - 1 ).ToArray();
+            Pending.RemoveRange( 0, 1 + length );
 
             YellowFrog.ProcessRecord( id, payload, (uint) payload.Length );
             return id;
