@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 
 namespace YellowFrog
@@ -31,7 +32,7 @@ namespace YellowFrog
         {
             using (StreamWriter sw = File.AppendText(FileName))
             {
-                string s = f.ToString("F04") + "," + dbm.ToString("F02") + "," + watts.ToString("F02");
+                string s = f.ToString("F04", CultureInfo.InvariantCulture) + "," + dbm.ToString("F02", CultureInfo.InvariantCulture) + "," + watts.ToString("F02", CultureInfo.InvariantCulture);
                 if (overflow)
                     s += ",Overflow";
                 if (underflow)

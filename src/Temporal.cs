@@ -138,6 +138,7 @@ namespace YellowFrog
             WhiteDashPen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dash;
 
             StartTrace = trace_index;
+            Temporal_Resize(this, EventArgs.Empty);
         }
 
         // -------------------------------------------------
@@ -146,7 +147,7 @@ namespace YellowFrog
         private void Temporal_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
         {
 
-            e.Graphics.FillRectangle(new SolidBrush(Color.Gray),ClientRectangle);
+            e.Graphics.FillRectangle(Brushes.Gray,ClientRectangle);
 
             sf.Alignment = StringAlignment.Center;
             sf.LineAlignment = StringAlignment.Center;
@@ -176,7 +177,7 @@ namespace YellowFrog
                 // A value of -120 or below marks an empty sample. AllocateArray fills every slot
                 // with -120, so nothing is drawn until a real sample arrives, and a line needs
                 // both samples to be real.
-                if (rssi[trace][0] > -120)
+                if (NewDataPt[trace] && rssi[trace][0] > -120)
                 {
                     DataGraphics.FillEllipse(TraceBrush[trace], (float)px1 - 2, py1 - 2, 4, 4);
 
@@ -189,18 +190,19 @@ namespace YellowFrog
 
             // The most recent data point is at left. Screen one column at right end of data plot. 
 
-            float w = (float)(NormalizeX(1) - GridLeft);
+            float w = NewDataPt[StartTrace] ? (float)(NormalizeX(1) - GridLeft) : 0;
             // The shift is drawn from a copy so the source is not the bitmap being written to.
             Bitmap d = new Bitmap(DataBmp);
 
-            // Every paint shifts the stored trace right by w pixels, whatever caused the repaint,
-            // so the scroll rate follows the paint rate. Columns pushed past the right edge are
-            // lost.
+            // Only a paint after a new sample shifts the stored trace right by w pixels, so the
+            // scroll rate follows the sample rate. Columns pushed past the right edge are lost.
             DataGraphics.DrawImageUnscaled(d,(int)w,0, DataBmp.Width-(int)w, DataBmp.Height);  
+            d.Dispose();
 
             // DeepPink is the color key that OverlayData makes transparent, so the vacated strip
             // shows the grid beneath until a new segment is drawn there.
-            DataGraphics.FillRectangle(new SolidBrush(Color.DeepPink), new Rectangle(0, 0, (int)w, DataBmp.Height));
+            DataGraphics.FillRectangle(Brushes.DeepPink, new Rectangle(0, 0, (int)w, DataBmp.Height));
+            InitializePoints();
 
             // GRAPHS OVERLAY
 
@@ -256,6 +258,7 @@ namespace YellowFrog
                 new RectangleF(9 * Width / 10, LoWmkY - Height/20, Width/10, Height/10), sf);
 
             g.Dispose();
+            bmp.Dispose();
         }
         // -------------------------- END PAINT --------------------
 
@@ -274,6 +277,7 @@ namespace YellowFrog
             Rectangle srcrect = new Rectangle(GridLeft, GridTop, (int)GridRangeX, GridHeight);
         
             g.DrawImage(DataBmp, srcrect, 0, 0, GridRangeX, GridHeight, GraphicsUnit.Pixel, imgAttrib);
+            imgAttrib.Dispose();
         }
 
         // ----------------------------------------------
@@ -311,9 +315,10 @@ namespace YellowFrog
                 return;
 
             // A new bitmap drops all plotted history, so every resize starts the trace empty.
+            DataBmp.Dispose();
             DataBmp = new Bitmap(w, h);
             Graphics g = Graphics.FromImage(DataBmp);
-            g.FillRectangle(new SolidBrush(Color.DeepPink), 0, 0, DataBmp.Width, DataBmp.Height); 
+            g.FillRectangle(Brushes.DeepPink, 0, 0, DataBmp.Width, DataBmp.Height); 
             g.Dispose();
         }
 
@@ -326,8 +331,10 @@ namespace YellowFrog
             if ((w <= 0)||(h <= 0))
                 return;
 
+            BaseBmp.Dispose();
             BaseBmp = new Bitmap(w, h);
-            // Until the constructor has created the trace pens, the base bitmap is left unpainted.
+            // Until the constructor has created the trace pens, the base bitmap is left unpainted;
+            // the constructor then paints it.
             if (TraceColor[0] == null)
                 return;
 
@@ -336,7 +343,7 @@ namespace YellowFrog
             // Set up for top line in white
             ThisPen = BrightWhite;
             
-            g.FillRectangle(new SolidBrush(Color.DarkGoldenrod), ClientRectangle);
+            g.FillRectangle(Brushes.DarkGoldenrod, ClientRectangle);
 
             // Left legend
 
@@ -370,6 +377,7 @@ namespace YellowFrog
             // DataBmp. trace must be 0 to 9 or the index throws.
             rssi[trace][1] = rssi[trace][0];    // previous
             rssi[trace][0] = y;                 // latest
+            NewDataPt[trace] = true;
             this.Invalidate();
 
             // Samples above -150 but not above -120 still move the watermarks, though Paint draws

@@ -32,18 +32,18 @@ namespace YellowFrog
                     if (ftStatus == FTD2XX.FT_STATUS.FT_OK)
                     {
                         // RTS is cleared before the port is configured and raised only after baud
-                        // rate, framing and flow control all succeed. Any failed step returns
-                        // false with the handle left open.
+                        // rate, framing and flow control all succeed. Any failed step closes the
+                        // handle and returns false.
                         if (ClrRts() == false)
-                            return false;
+                        { Close(); return false; }
                         if (SetBaudRate(38400) == false)
-                            return false;
+                        { Close(); return false; }
                         if (SetDataParms() == false)
-                            return false;
+                        { Close(); return false; }
                         if (SetFlowControl() == false)
-                            return false;
+                        { Close(); return false; }
                         if (SetRts() == false)
-                            return false;
+                        { Close(); return false; }
                         // Keeps only the first 8 characters of the serial number. Substring throws
                         // if the reported serial is shorter than that.
                         SerialNumber = List[count].SerialNumber.Substring(0,8);
@@ -167,7 +167,9 @@ namespace YellowFrog
             FTD2XX.FT_STATUS ftStatus;
             uint BytesReceived = 0;
 
-            ftStatus = FTD2XX.Write(ftHandle, buffer, length, out BytesReceived);
+            byte[] slice = new byte[length];
+            Array.Copy(buffer, pos, slice, 0, length);
+            ftStatus = FTD2XX.Write(ftHandle, slice, length, out BytesReceived);
 
             if (ftStatus == FTD2XX.FT_STATUS.FT_OK)
                 return (int)BytesReceived;

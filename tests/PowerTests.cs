@@ -1,6 +1,8 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -34,6 +36,8 @@ namespace YellowFrog.Tests
         {
             string path = Path.Combine(Path.GetTempPath(), "yellowfrog-test.csv");
             File.Delete(path);
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");   // a decimal comma
             Environment.SetEnvironmentVariable("DETECTOR_INPUT", "20,35.5,48,60,10");
             Main main = Window.Open();
             CheckBox log = Window.Get<CheckBox>(main, "chkLog");
@@ -50,6 +54,7 @@ namespace YellowFrog.Tests
             log.Checked = false;
             main.Close();
             Environment.SetEnvironmentVariable("DETECTOR_INPUT", null);
+            Thread.CurrentThread.CurrentCulture = culture;
 
             string[] lines = File.ReadAllLines(path);
             Assert.Equal("Date,Time,Frequency,Power (dBm),Power (Watts),Overflow/Underflow", lines[2]);

@@ -15,5 +15,17 @@ namespace YellowFrog.Tests
             Assert.Equal("Frequency: 100 MHz, offset: 0 (0.1 dB)", Window.Text(main, "lblCurrent"));
             main.Close();
         }
+
+        [Fact]
+        public void WriteSendsTheSliceFromItsOffset()
+        {
+            USB usb = new USB();
+            Assert.True(usb.Connect());
+            usb.Write(new byte[] { 0xff, 0xff, 1, 0x01 }, 2, 2);     // the firmware request
+            byte[] reply;
+            Assert.True(usb.Read(out reply, 0, 256) > 0);
+            Assert.Equal(0x01, reply[1]);
+            usb.Close();
+        }
     }
 }
