@@ -69,7 +69,7 @@ namespace YellowFrog
         private Pen WhitePen3 = new Pen(Color.White, 3);
         private Pen WhiteDashPen = new Pen(Color.White, 1);
         private Pen BlueDashPen = new Pen(Color.Blue, 1);
-        private Pen BlackPen1 = new Pen(Color.Gray, 1);
+        private Pen GridLinePen = new Pen(Color.Gray, 1);
         private Pen BlackPen5 = new Pen(Color.Black, 5);
         private Pen GrayPen1 = new Pen(Color.DarkGray, 1);
         private Pen GrayPen3 = new Pen(Color.DarkGray, 3);
@@ -77,7 +77,7 @@ namespace YellowFrog
 
         private DateTime dt = DateTime.Now;
 
-        public short HiWatermark = (short)50;
+        public short HiWatermark = 50;
         public short LoWatermark;
 
         // Designer
@@ -272,11 +272,10 @@ namespace YellowFrog
          
             imgAttrib.SetColorKey(c1, c2, System.Drawing.Imaging.ColorAdjustType.Default);
 
-            // This rectangle is the destination: the whole trace layer is placed with its corner
-            // at the grid's top left.
-            Rectangle srcrect = new Rectangle(GridLeft, GridTop, (int)GridRangeX, GridHeight);
+            // The whole trace layer is placed with its corner at the grid's top left.
+            Rectangle destRect = new Rectangle(GridLeft, GridTop, (int)GridRangeX, GridHeight);
         
-            g.DrawImage(DataBmp, srcrect, 0, 0, GridRangeX, GridHeight, GraphicsUnit.Pixel, imgAttrib);
+            g.DrawImage(DataBmp, destRect, 0, 0, GridRangeX, GridHeight, GraphicsUnit.Pixel, imgAttrib);
             imgAttrib.Dispose();
         }
 
@@ -361,7 +360,7 @@ namespace YellowFrog
             for (int i = y; i < num_traces; i++)
             {
                 y = GridTop + (i * GridHeight / 9);
-                g.DrawLine(BlackPen1, GridLeft, y, GridRight, y);
+                g.DrawLine(GridLinePen, GridLeft, y, GridRight, y);
             }
             g.DrawRectangle(WhitePen3, (float)GridLeft, (float)GridTop, (float)GridRangeX, (float)GridHeight);   
        
@@ -454,8 +453,8 @@ namespace YellowFrog
             // All the arithmetic is uint, so x below DataLeft wraps, and a DataRangeX of zero
             // throws. Example: GridRangeX 289, DataLeft 0, DataRangeX 200 and x 10 give 289*10/200
             // = 14, plus GridLeft 36 gives 50.
-            int placeholder = (int)((GridRangeX * (x - DataLeft) / DataRangeX) + GridLeft);
-            return (Math.Min(Math.Max(placeholder, 0), GridLeft + (long)GridRangeX));
+            int px = (int)((GridRangeX * (x - DataLeft) / DataRangeX) + GridLeft);
+            return (Math.Min(Math.Max(px, 0), GridLeft + (long)GridRangeX));
         }
 
         private short NormalizeY(int y)
@@ -463,9 +462,9 @@ namespace YellowFrog
             // GridRangeY is negative, so larger values plot higher. The result is in the trace
             // layer's coordinates, 0 at the grid's top. Example: GridRangeY -90, DataTop 50,
             // DataRangeY 50 and y 25 give -90*-25/50 = 45. A DataRangeY of zero throws.
-            short placeholder = (short)(GridRangeY * (y - DataTop) / DataRangeY); 
+            short py = (short)(GridRangeY * (y - DataTop) / DataRangeY); 
             // The result is clamped to 0..GridHeight.
-            return (short)(Math.Min(Math.Max((int)placeholder, 0), GridHeight));
+            return (short)(Math.Min(Math.Max((int)py, 0), GridHeight));
         }
 
 
