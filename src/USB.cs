@@ -165,14 +165,14 @@ namespace YellowFrog
         public int Write(byte[] buffer, int pos, uint length)
         {
             FTD2XX.FT_STATUS ftStatus;
-            uint BytesReceived = 0;
+            uint BytesWritten = 0;
 
             byte[] slice = new byte[length];
             Array.Copy(buffer, pos, slice, 0, length);
-            ftStatus = FTD2XX.Write(ftHandle, slice, length, out BytesReceived);
+            ftStatus = FTD2XX.Write(ftHandle, slice, length, out BytesWritten);
 
             if (ftStatus == FTD2XX.FT_STATUS.FT_OK)
-                return (int)BytesReceived;
+                return (int)BytesWritten;
             return 0xffff;
         }
 
