@@ -200,7 +200,7 @@ namespace YellowFrog
 
         public static void ReadCalFlags()
         {
-            byte [] data = new byte[2];;
+            byte [] data = new byte[2];
             data[0] = YellowFrog.cmdCalReadFlags;
 
             // Only the command byte is sent; the second array byte is never written out.
@@ -210,7 +210,7 @@ namespace YellowFrog
 
         public static void ReadNumTables()
         {
-            byte [] data = new byte[2];;
+            byte [] data = new byte[2];
             data[0] = YellowFrog.cmdCalReadNumTables;
 
             if( YellowFrog.Port != null )
@@ -336,7 +336,7 @@ namespace YellowFrog
         
         public static void ReadCurrentTable()
         {
-            byte [] data = new byte[2];;
+            byte [] data = new byte[2];
             data[0] = YellowFrog.cmdCalReadCurrentTable;
 
             if( YellowFrog.Port != null )
@@ -361,7 +361,7 @@ namespace YellowFrog
 
         public static void CalReload()
         {
-            byte [] data = new byte[2];;
+            byte [] data = new byte[2];
             data[0] = YellowFrog.cmdCalReload;
 
             if( YellowFrog.Port != null )
@@ -492,13 +492,13 @@ namespace YellowFrog
             switch( Flags.UnitType )
             {
                 // Example: power 123 gives 12.3 dBm, which is 10^((12.3-30)/10) W, about 0.017 W.
-                case YellowFrog.YF_DBM:
-                        YellowFrog.CurrentDbm   = (double) power / 10.0;
+                case Flags.UT_DBM:
+                        YellowFrog.CurrentDbm   = power / 10.0;
                         YellowFrog.CurrentWatts = DbmToWatts( YellowFrog.CurrentDbm );
                         break;
 		
-                case 1:
-                        YellowFrog.CurrentWatts = (double) power / 10.0;
+                case Flags.UT_WATTS:
+                        YellowFrog.CurrentWatts = power / 10.0;
                         YellowFrog.CurrentDbm   = WattsToDbm( YellowFrog.CurrentWatts );
                         break;
                         
